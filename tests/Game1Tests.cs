@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework;
@@ -167,7 +168,7 @@ namespace HardCorner.Tests
         [Fact]
         public void OnlyEscapeEndsTheProgram()
         {
-            using (Process demo = Process.Start(new ProcessStartInfo("./HardCorner") { WorkingDirectory = AppContext.BaseDirectory }))
+            using (Process demo = Process.Start(new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "HardCorner"))))
             {
                 string window = Xdotool("search --sync --pid " + demo.Id).Split('\n')[0];
                 Xdotool("windowfocus --sync " + window);
