@@ -39,8 +39,8 @@ writer.Write(0);
 writer.Write((ushort)0);
 
 writer.Write(2);
-WriteShader(true, vertexShader, 1);
-WriteShader(false, pixelShader, 0);
+WriteShader(true, vertexShader);
+WriteShader(false, pixelShader);
 
 writer.Write(1);
 writer.Write((byte)2);
@@ -89,15 +89,16 @@ using (BinaryWriter file = new BinaryWriter(File.Create(args[0])))
     file.Write(content.ToArray());
 }
 
-// The vertex shader takes the position and colour of VertexPositionColor as vs_v0 and vs_v1.
-void WriteShader(bool isVertexShader, string source, byte constantBuffers)
+// Only the vertex shader reads the constant buffer, and it takes the position and colour of
+// VertexPositionColor as vs_v0 and vs_v1.
+void WriteShader(bool isVertexShader, string source)
 {
     writer.Write(isVertexShader);
     writer.Write(source.Length);
     writer.Write(Encoding.ASCII.GetBytes(source));
     writer.Write((byte)0);
-    writer.Write(constantBuffers);
-    if (constantBuffers == 1)
+    writer.Write((byte)(isVertexShader ? 1 : 0));
+    if (isVertexShader)
     {
         writer.Write((byte)0);
     }
