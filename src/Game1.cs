@@ -39,7 +39,7 @@ namespace HardCorner
         int inside_front = 1;
         /// <summary>
         /// Counts completed sweeps, selects the cube rotation pattern, and returns to 0 once it
-        /// exceeds 90.
+        /// reaches 100.
         /// </summary>
         int bar_pass = 0;
         int front_speed = 45;
@@ -174,7 +174,7 @@ namespace HardCorner
                 top_text_move = 1;
             }
 
-            if (bar_pass > 90)
+            if (bar_pass >= 100)
             {
                 bar_pass = 0;
             }

@@ -117,9 +117,9 @@ namespace HardCorner.Tests
                 Assert.Equal(new Vector2(1280, 90), game.Get<Vector2>("inside_bar_pos_top"));
                 Assert.Equal(new Vector2(1280, 620), game.Get<Vector2>("inside_bar_pos_bot"));
 
-                game.Set("bar_pass", 90);
+                game.Set("bar_pass", 99);
                 game.Step(31);
-                Assert.Equal(90, game.Get<int>("bar_pass"));
+                Assert.Equal(99, game.Get<int>("bar_pass"));
                 game.Step(1);
                 Assert.Equal(0, game.Get<int>("bar_pass"));
                 Assert.Equal(1280f, game.Get<Vector2>("inside_bar_pos_top").X);
